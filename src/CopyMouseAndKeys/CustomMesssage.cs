@@ -15,16 +15,18 @@ namespace CopyMouseAndKeys
         {
             MessageForm mf = new MessageForm(caption, text, MessageType.提示);
             mf.ShowDialog();
+            mf.Dispose();
         }
 
         /// <summary>
         /// Uses the fixed caption "提示". Both overloads block the caller until the modal dialog is
-        /// closed.
+        /// closed, and release it then.
         /// </summary>
         public static void Show(string text)
         {
             MessageForm mf = new MessageForm("提示", text, MessageType.提示);
             mf.ShowDialog();
+            mf.Dispose();
         }
     }
 }

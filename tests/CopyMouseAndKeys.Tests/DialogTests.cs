@@ -18,11 +18,12 @@ namespace CopyMouseAndKeys.Tests
         }
 
         /// <summary>
-        /// 在 show 打开的对话框里读出标题、是否模态、是否有图标和文字，再点确定关闭它
+        /// 在 show 打开的对话框里读出标题、是否模态、是否有图标和文字，再点确定关闭它；show 返回时窗口已释放
         /// </summary>
         static string[] ReadAndClose(Action show)
         {
             string[] seen = null;
+            Form shown = null;
             Timer timer = new Timer();
             timer.Interval = 100;
             timer.Tick += (sender, e) =>
@@ -32,6 +33,7 @@ namespace CopyMouseAndKeys.Tests
                     return;
                 }
                 Form form = Application.OpenForms[0];
+                shown = form;
                 timer.Stop();
                 Control[] controls = form.Controls.Cast<Control>().ToArray();
                 seen = new[]
@@ -47,6 +49,7 @@ namespace CopyMouseAndKeys.Tests
             show();
             timer.Dispose();
             Assert.Empty(Application.OpenForms);
+            Assert.True(shown.IsDisposed);
             return seen;
         }
 
