@@ -23,7 +23,7 @@ namespace CopyMouseAndKeys.Tests
         static string[] ReadAndClose(Action show)
         {
             string[] seen = null;
-            Form shown = null;
+            Form form = null;
             Timer timer = new Timer();
             timer.Interval = 100;
             timer.Tick += (sender, e) =>
@@ -32,8 +32,7 @@ namespace CopyMouseAndKeys.Tests
                 {
                     return;
                 }
-                Form form = Application.OpenForms[0];
-                shown = form;
+                form = Application.OpenForms[0];
                 timer.Stop();
                 Control[] controls = form.Controls.Cast<Control>().ToArray();
                 seen = new[]
@@ -49,7 +48,7 @@ namespace CopyMouseAndKeys.Tests
             show();
             timer.Dispose();
             Assert.Empty(Application.OpenForms);
-            Assert.True(shown.IsDisposed);
+            Assert.True(form.IsDisposed);
             return seen;
         }
 
